@@ -12,7 +12,7 @@ namespace Iris.Pdf.Utilities
             // Spaces become ch first, so "C# & C++" with '-' gives "C-Sharp-and-CPlusPlus"; a null
             // str throws.
             return str.Replace(' ', ch)
-                .Replace("#", "Sharp")
+                .Replace("#", ch + "Sharp")
                 .Replace("&", "and")
                 .Replace("++", "PlusPlus")
                 .Replace("'", string.Empty);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using iTextSharp.text.pdf;
 using System.IO;
+using System.util;
 using iTextSharp.text;
 
 namespace MergePDF
@@ -192,7 +193,7 @@ namespace MergePDF
             var pdfCopier = new PdfCopy(document, outputStream);
             document.Open();
 
-            List<Dictionary<string, object>> outlines = new List<Dictionary<string, object>>();
+            List<INullValueDictionary<string, object>> outlines = new List<INullValueDictionary<string, object>>();
             int pageOffset = 0;
             for (int index = 0; index < pdfReader.Length; index++)
             {
@@ -211,7 +212,7 @@ namespace MergePDF
                 // Moves the source's own bookmarks past the pages already copied, so they point
                 // into the merged document.
                 SimpleBookmark.ShiftPageNumbers(bookmarks, pageOffset, null);
-                var nextGeneratedOutline = new Dictionary<string, object>();
+                var nextGeneratedOutline = new NullValueDictionary<string, object>();
                 nextGeneratedOutline["Title"] = titles[index];
                 nextGeneratedOutline["Action"] = "GoTo";
                 var pageSize = pdfReader[index].GetPageSize(1);
@@ -267,7 +268,7 @@ namespace MergePDF
 
                 pdfPageContent.SetFontAndSize(font, 40);
                 // Components range from 0 to 255; equal values of 200 give light grey.
-                pdfPageContent.SetRGBColorFill(200, 200, 200);
+                pdfPageContent.SetRgbColorFill(200, 200, 200);
                 pdfPageContent.BeginText();
 
                 // Angle of the page diagonal, e.g. a 612 x 792 page gives atan2(792, 612) ≈ 52.3°,

@@ -55,8 +55,8 @@ namespace iTextSharp
                 styles.LoadTagStyle("pdfFont", "encoding", BaseFont.IDENTITY_H );
                  
                 // 以下為例方便此行指令用於尾部，若放於首部運行會導致有塊狀內文被隱藏了
-                HTMLWorker htmlWorker = new HTMLWorker(doc);
-                htmlWorker.SetStyleSheet(styles);
+                HtmlWorker htmlWorker = new HtmlWorker(doc);
+                htmlWorker.Style = styles;
                 
                 StringReader sr = new StringReader(htmlText);
                 

@@ -15,7 +15,7 @@ namespace iTextSharp.text.pdf
         /// Any argument may be null, and it is stored as given.
         /// </summary>
         public PdfCategory(PdfObject eventNameObj, PdfArray categoryNames, PdfArray ocgNames)
-            : base(iTextSharp.text.pdf.PdfName.CATEGORY)
+            : base(iTextSharp.text.pdf.PdfName.Category)
         {
             _eventNameObj = eventNameObj;
             _categoryNames = categoryNames;

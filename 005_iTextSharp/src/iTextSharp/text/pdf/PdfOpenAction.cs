@@ -57,13 +57,13 @@ namespace iTextSharp.text.pdf
         /// destination. Returns null when that element is not indirect, and when D is missing or
         /// not an array.
         /// </summary>
-        public PRIndirectReference GetDestinationPageRef()
+        public PrIndirectReference GetDestinationPageRef()
         {
             if (Destination != null)
             {
                 // An empty destination array throws here; no length check is made.
                 if (((PdfObject)Destination.ArrayList[0]).IsIndirect())
-                    return (PRIndirectReference)Destination.ArrayList[0];
+                    return (PrIndirectReference)Destination.ArrayList[0];
                 else
                     return null;
             }
@@ -73,7 +73,7 @@ namespace iTextSharp.text.pdf
                 if (o == null)
                     return null;
                 else if (o.IsArray() && ((PdfObject)((PdfArray)o).ArrayList[0]).IsIndirect())
-                    return (PRIndirectReference)((PdfArray)o).ArrayList[0];
+                    return (PrIndirectReference)((PdfArray)o).ArrayList[0];
                 else
                     return null;
             }
@@ -85,7 +85,7 @@ namespace iTextSharp.text.pdf
         /// Unlike the getter, this updates both the destination and the action when both are set.
         /// Direct page entries are left unchanged.
         /// </summary>
-        public void UpdateDestinationPageRef(PRIndirectReference newRef)
+        public void UpdateDestinationPageRef(PrIndirectReference newRef)
         {
             if (Destination != null)
             {

@@ -16,11 +16,11 @@ namespace iTextSharp.text.pdf.security {
         // 证书列表
         private DerSequence certList;
         // 制作时间
-        private DerUtcTime createDate;
+        private Asn1UtcTime createDate;
         // 有效期起始时间
-        private DerUtcTime validStart;
+        private Asn1UtcTime validStart;
         // 有效期终止时间
-        private DerUtcTime validEnd;
+        private Asn1UtcTime validEnd;
 
         public static SES_ESPropertyInfo GetInstance(Asn1TaggedObject obj,
                 bool explicitly) {
@@ -106,11 +106,11 @@ namespace iTextSharp.text.pdf.security {
 
         public DerSequence Certificates => certList;
 
-        public DerUtcTime CreateTime => createDate;
+        public Asn1UtcTime CreateTime => createDate;
 
-        public DerUtcTime ValidStartTime => validStart;
+        public Asn1UtcTime ValidStartTime => validStart;
 
-        public DerUtcTime ValidEndTime => validEnd;
+        public Asn1UtcTime ValidEndTime => validEnd;
 
         /// <summary>
         /// Fields left null by a failed parse end up in the encoding as well.
