@@ -173,6 +173,7 @@ namespace GARDENOR.Library
 
         public static void WriteTrace(StreamWriter objLog, string Message)
         {
+            objLog.WriteLine(Message);
             objLog.Flush(); // flush to file
             objLog.Close();
         }
@@ -189,7 +190,7 @@ namespace GARDENOR.Library
 
         public string GetUserName()
         {
-            return "";
+            return Environment.UserName;
         }
 
         // <NAME>
