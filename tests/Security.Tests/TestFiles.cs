@@ -24,7 +24,8 @@ namespace Security.Tests
         public static void MakePdf(string path, int rotation, params string[] texts)
         {
             var document = new Document(PageSize.A4);
-            var writer = PdfWriter.GetInstance(document, new FileStream(path, FileMode.Create));
+            var stream = new FileStream(path, FileMode.Create);
+            var writer = PdfWriter.GetInstance(document, stream);
             document.Open();
             for (int i = 0; i < texts.Length; i++)
             {
@@ -40,6 +41,7 @@ namespace Security.Tests
                 document.Add(new Paragraph(texts[i]));
             }
             document.Close();
+            stream.Close();
         }
 
         public static string PageText(PdfReader reader, int page)
