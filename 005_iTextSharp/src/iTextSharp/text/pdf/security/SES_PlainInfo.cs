@@ -76,12 +76,12 @@ namespace iTextSharp.text.pdf.security {
         public DerObjectIdentifier SignatureAlgorithm => signatureAlgorithm;
 
         /// <summary>
-        /// This writes three flat elements, which is not the two-element nested layout the parser
-        /// reads.
+        /// Written in the two-element layout the parser reads: the seal info, then the
+        /// certificate and algorithm nested together.
         /// </summary>
         public override Asn1Object ToAsn1Object() {
-            return new DerSequence(this.esealInfo, this.cert,
-                    this.signatureAlgorithm);
+            return new DerSequence(this.esealInfo,
+                    new DerSequence(this.cert, this.signatureAlgorithm));
         }
     }
 }

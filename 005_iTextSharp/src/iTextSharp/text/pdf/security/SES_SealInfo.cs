@@ -104,11 +104,10 @@ namespace iTextSharp.text.pdf.security {
         public DerSequence ExtDatas => extDatas;
 
         /// <summary>
-        /// When extDatas is null, the fifth element written here is not the DER NULL that the
-        /// parser checks for.
+        /// Without extension data the fifth element is a DER NULL, as the parser reads it.
         /// </summary>
         public override Asn1Object ToAsn1Object() {
-            return new DerSequence(header, esId, property, picture, extDatas);
+            return new DerSequence(header, esId, property, picture, (Asn1Encodable)extDatas ?? DerNull.Instance);
         }
     }
 }
