@@ -190,6 +190,7 @@ namespace SealServer
             try
             {
                 continuousPage rsp = (continuousPage)JsonConvert.DeserializeObject(json, typeof(continuousPage));
+                HxUtil.PropertiesCopy<continuousPage, continuousPage>(this, rsp);
                 return 0;
             }
             catch
@@ -249,6 +250,7 @@ namespace SealServer
             try
             {
                 qfdata rsp = (qfdata)JsonConvert.DeserializeObject(json, typeof(qfdata));
+                HxUtil.PropertiesCopy<qfdata, qfdata>(this, rsp);
                 return 0;
             }
             catch
@@ -272,7 +274,9 @@ namespace SealServer
             try
             {
                 position rsp = (position)JsonConvert.DeserializeObject(json, typeof(position));
-
+                this.qfdata = rsp.qfdata;
+                this.data = rsp.data;
+                this.continuousPage = rsp.continuousPage;
                 return 0;
             }
             catch
