@@ -235,7 +235,9 @@ namespace NSPdfSignCom
                     var dss = new PdfDictionary();
                     dss.Put(new PdfName("Certs"), Streams(writer, certs.Select(c => c.GetEncoded())));
                     dss.Put(new PdfName("CRLs"), Streams(writer, crls));
-                    writer.ExtraCatalog.Put(new PdfName("DSS"), writer.AddToBody(dss).IndirectReference);
+                    // The catalog is written again, under its own number, in the appended update.
+                    reader.Catalog.Put(new PdfName("DSS"), writer.AddToBody(dss).IndirectReference);
+                    writer.AddToBody(reader.Catalog, (PdfIndirectReference)reader.Trailer.Get(PdfName.Root));
                     stamper.Close();
                 }
             });
