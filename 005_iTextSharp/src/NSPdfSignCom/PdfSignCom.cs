@@ -93,10 +93,10 @@ namespace NSPdfSignCom
             byte[] digest = null;
             var ok = Run(() =>
             {
+                // Without PdfSetSigParam for this file the signature is invisible.
                 SigParam param;
-                if (!sigParams.TryGetValue(filePath, out param))
-                    throw new LogicException(State.STR_ERR_PATHINVALID);
-                var sap = Prepare(filePath, filePathOutput, new PdfSignature(PdfName.AdobePpklite, PdfName.AdbePkcs7Detached), param);
+                sigParams.TryGetValue(filePath, out param);
+                var sap = Prepare(filePath, filePathOutput, new PdfSignature(PdfName.AdobePpklite, PdfName.AdbePkcs7Detached), param ?? new SigParam());
                 digest = Digest(sap, "SHA-256");
                 Close(sap, new byte[0]);
             });
