@@ -46,34 +46,32 @@ namespace Security.Tests
             foreach (var extData in new[] { ExtData(), null })
             {
                 var seal = BuildSeal(extData);
-                {
-                    var op = new SESealOP(null, null);
-                    if (extData == null)
-                        op.GetBase64SESeal(Convert.ToBase64String(seal));
-                    else
-                        op.GetDerSESeal(seal);
-                    Assert.Equal("ES", op.GetSES_HeaderID());
-                    Assert.Equal(4, op.GetSES_HeaderVersion());
-                    Assert.Equal("vendor-1", op.GetSES_HeaderVID());
-                    Assert.Equal("seal-001", op.GetSES_SealesID());
-                    Assert.Equal(1, op.GetSES_SealType());
-                    Assert.Equal("Test Co seal", op.GetSES_SealName());
-                    Assert.Equal(new[] { Convert.ToBase64String(Signer.Der) }, op.GetSES_SealCerts());
-                    Assert.Equal("2024/03/05 10:20:30", op.GetSES_SealCreateDate());
-                    Assert.Equal("2024/03/06 00:00:00", op.GetSES_SealValidStart());
-                    Assert.Equal("2029/03/06 00:00:00", op.GetSES_SealValidEnd());
-                    Assert.Equal(new DateTime(2024, 3, 6), op.GetSES_SealValidStartDate());
-                    Assert.Equal(new DateTime(2029, 3, 6), op.GetSES_SealValidEndDate());
-                    Assert.Equal("png", op.GetSES_SealPictureType());
-                    Assert.Equal(new byte[] { 1, 2, 3 }, op.GetSES_SealPictureData());
-                    if (extData == null)
-                        Assert.Null(op.GetSES_SealInfo().ExtDatas);
-                    else
-                        Assert.Equal(ExtData(), new DerSequence(op.GetSES_SealCustomData()).GetEncoded());
-                    Assert.Equal(Signer.Der, op.GetSES_SignCert());
-                    Assert.Equal(Sha256WithRsa, op.GetSES_SignAlgorithm());
-                    Assert.Equal(Signer.Sign(op.GetSES_SealInfo().GetDerEncoded()), op.GetSES_SignData());
-                }
+                var op = new SESealOP(null, null);
+                if (extData == null)
+                    op.GetBase64SESeal(Convert.ToBase64String(seal));
+                else
+                    op.GetDerSESeal(seal);
+                Assert.Equal("ES", op.GetSES_HeaderID());
+                Assert.Equal(4, op.GetSES_HeaderVersion());
+                Assert.Equal("vendor-1", op.GetSES_HeaderVID());
+                Assert.Equal("seal-001", op.GetSES_SealesID());
+                Assert.Equal(1, op.GetSES_SealType());
+                Assert.Equal("Test Co seal", op.GetSES_SealName());
+                Assert.Equal(new[] { Convert.ToBase64String(Signer.Der) }, op.GetSES_SealCerts());
+                Assert.Equal("2024/03/05 10:20:30", op.GetSES_SealCreateDate());
+                Assert.Equal("2024/03/06 00:00:00", op.GetSES_SealValidStart());
+                Assert.Equal("2029/03/06 00:00:00", op.GetSES_SealValidEnd());
+                Assert.Equal(new DateTime(2024, 3, 6), op.GetSES_SealValidStartDate());
+                Assert.Equal(new DateTime(2029, 3, 6), op.GetSES_SealValidEndDate());
+                Assert.Equal("png", op.GetSES_SealPictureType());
+                Assert.Equal(new byte[] { 1, 2, 3 }, op.GetSES_SealPictureData());
+                if (extData == null)
+                    Assert.Null(op.GetSES_SealInfo().ExtDatas);
+                else
+                    Assert.Equal(ExtData(), new DerSequence(op.GetSES_SealCustomData()).GetEncoded());
+                Assert.Equal(Signer.Der, op.GetSES_SignCert());
+                Assert.Equal(Sha256WithRsa, op.GetSES_SignAlgorithm());
+                Assert.Equal(Signer.Sign(op.GetSES_SealInfo().GetDerEncoded()), op.GetSES_SignData());
             }
         }
 

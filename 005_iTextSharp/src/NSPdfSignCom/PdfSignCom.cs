@@ -213,7 +213,9 @@ namespace NSPdfSignCom
                 var reader = new PdfReader(src);
                 var certs = new List<X509Certificate>();
                 foreach (var name in reader.AcroFields.GetSignatureNames())
-                    certs.AddRange(reader.AcroFields.VerifySignature(name).Certificates.Where(c => !certs.Contains(c)));
+                    foreach (var cert in reader.AcroFields.VerifySignature(name).Certificates)
+                        if (!certs.Contains(cert))
+                            certs.Add(cert);
                 var crls = new List<byte[]>();
                 using (var web = new WebClient())
                 {
