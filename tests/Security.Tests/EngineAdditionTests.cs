@@ -35,6 +35,27 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void CategoryWritesItsEventCategoryAndOcgEntries()
+        {
+            var folder = TestFiles.NewFolder();
+            var path = Path.Combine(folder, "a.pdf");
+            TestFiles.MakePdf(path, 0, "x");
+            var reader = new PdfReader(path);
+            var category = new PdfCategory(PdfName.View, null, null);
+            category.CategoryNames = new PdfArray(PdfName.Zoom);
+            category.OCGNames = new PdfArray(new PdfString("layer"));
+            reader.GetPageN(1).Put(PdfName.As, new PdfArray(category));
+            using (var stream = new FileStream(Path.Combine(folder, "b.pdf"), FileMode.Create))
+                new PdfStamper(reader, stream).Close();
+
+            var written = new PdfReader(Path.Combine(folder, "b.pdf")).GetPageN(1).GetAsArray(PdfName.As).GetAsDict(0);
+            Assert.Equal(PdfName.Category, written.Get(PdfName.TYPE));
+            Assert.Equal(PdfName.View, written.Get(PdfName.Event));
+            Assert.Equal(PdfName.Zoom, written.GetAsArray(PdfName.Category)[0]);
+            Assert.Equal("layer", written.GetAsArray(PdfName.Ocgs).GetAsString(0).ToUnicodeString());
+        }
+
+        [Fact]
         public void FindObjectFollowsIndirectReferences()
         {
             var path = Path.Combine(TestFiles.NewFolder(), "a.pdf");

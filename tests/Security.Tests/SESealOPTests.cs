@@ -18,7 +18,7 @@ namespace Security.Tests
         /// <summary>
         /// A seal built and signed through SESealOP, DER encoded.
         /// </summary>
-        internal static byte[] BuildSeal(byte[] extData, string validStart = "2024-03-06 00:00:00", string validEnd = "2029-03-06 00:00:00")
+        internal static byte[] BuildSeal(byte[] extData, string validStart = "2024-03-06 00:00:00", string validEnd = "2031-11-30 23:59:59")
         {
             var op = new SESealOP(null, null);
             var header = op.CreateSES_HeaderStruct("ES", 4, "vendor-1");
@@ -60,9 +60,9 @@ namespace Security.Tests
                 Assert.Equal(new[] { Convert.ToBase64String(Signer.Der) }, op.GetSES_SealCerts());
                 Assert.Equal("2024/03/05 10:20:30", op.GetSES_SealCreateDate());
                 Assert.Equal("2024/03/06 00:00:00", op.GetSES_SealValidStart());
-                Assert.Equal("2029/03/06 00:00:00", op.GetSES_SealValidEnd());
+                Assert.Equal("2031/11/30 23:59:59", op.GetSES_SealValidEnd());
                 Assert.Equal(new DateTime(2024, 3, 6), op.GetSES_SealValidStartDate());
-                Assert.Equal(new DateTime(2029, 3, 6), op.GetSES_SealValidEndDate());
+                Assert.Equal(new DateTime(2031, 11, 30, 23, 59, 59), op.GetSES_SealValidEndDate());
                 Assert.Equal("png", op.GetSES_SealPictureType());
                 Assert.Equal(new byte[] { 1, 2, 3 }, op.GetSES_SealPictureData());
                 if (extData == null)

@@ -31,7 +31,7 @@ namespace Security.Tests
             Assert.Equal(0u, SeSealInfo.GetSealStartTime(ref start));
             Assert.Equal(0u, SeSealInfo.GetSealEndTime(ref end));
             Assert.Equal(Seconds(2024, 3, 6), start);
-            Assert.Equal(Seconds(2029, 3, 6), end);
+            Assert.Equal(Seconds(2031, 11, 30, 23, 59, 59), end);
             Assert.Equal(1u, SeSealInfo.GetSealUserCertNum());
             Assert.Equal(SESealOPTests.Signer.Der, SeSealInfo.GetSealUserCert(0));
             Assert.Equal(new byte[] { 1, 2, 3 }, SeSealInfo.GetSealPicData());

@@ -2,8 +2,7 @@ namespace iTextSharp.text.pdf
 {
     /// <summary>
     /// A dictionary of type Category holding an event name with category and optional-content
-    /// names. The constructor keeps the given objects by reference and never writes them into the
-    /// dictionary's own entries.
+    /// names, written into its own entries /Event, /Category and /OCGs whenever they are set.
     /// </summary>
     public class PdfCategory : PdfDictionary
     {
@@ -12,7 +11,7 @@ namespace iTextSharp.text.pdf
         private PdfArray _ocgNames;
 
         /// <summary>
-        /// Any argument may be null, and it is stored as given.
+        /// Any argument may be null; a null value leaves its entry out.
         /// </summary>
         public PdfCategory(PdfObject eventNameObj, PdfArray categoryNames, PdfArray ocgNames)
             : base(iTextSharp.text.pdf.PdfName.Category)
@@ -20,6 +19,9 @@ namespace iTextSharp.text.pdf
             _eventNameObj = eventNameObj;
             _categoryNames = categoryNames;
             _ocgNames = ocgNames;
+            Put(PdfName.Event, eventNameObj);
+            Put(PdfName.Category, categoryNames);
+            Put(PdfName.Ocgs, ocgNames);
         }
         public PdfObject EventNameObj
         {
@@ -30,6 +32,7 @@ namespace iTextSharp.text.pdf
             set
             {
                 this._eventNameObj = value;
+                Put(PdfName.Event, value);
             }
         }
         public PdfArray CategoryNames
@@ -41,6 +44,7 @@ namespace iTextSharp.text.pdf
             set
             {
                 this._categoryNames = value;
+                Put(PdfName.Category, value);
             }
         }
         public PdfArray OCGNames
@@ -52,6 +56,7 @@ namespace iTextSharp.text.pdf
             set
             {
                 this._ocgNames = value;
+                Put(PdfName.Ocgs, value);
             }
         }
     }

@@ -271,9 +271,9 @@ namespace iTextSharp.text.pdf.security
             DerOctetString[] derCerts = new DerOctetString[1];
             derCerts[0] = new DerOctetString(cert);
 
-            derCreateTime = new DerUtcTime(createDt);
-            derValidStartTime = new DerUtcTime(validStartDt);
-            derValidEndTime = new DerUtcTime(validEndDt);
+            derCreateTime = new DerUtcTime(createDt, 2049);
+            derValidStartTime = new DerUtcTime(validStartDt, 2049);
+            derValidEndTime = new DerUtcTime(validEndDt, 2049);
 
             SES_ESPropertyInfo property = new SES_ESPropertyInfo(derType, derName, derCerts, derCreateTime, derValidStartTime, derValidEndTime);
             if (property != null)
