@@ -1,7 +1,8 @@
 // Stand-in for the outside servers that PdfSignCom.PdfAppendTsa and AddLtv reach: a small local
 // HTTP server on 127.0.0.1 that answers RFC 3161 timestamp requests at /tsa, signed with a TSA
 // certificate it makes, and serves at /ca.crl the CRL it issues for the test CA it is given.
-// The tests start it on a free port and stop it after.
+// The tests start it on a free port and stop it after; the program in stubs/TsaCrlServer/ runs it
+// by itself.
 using System;
 using System.IO;
 using System.Net;
