@@ -16,12 +16,9 @@ namespace iTextSharp.text.pdf
         public PdfCategory(PdfObject eventNameObj, PdfArray categoryNames, PdfArray ocgNames)
             : base(iTextSharp.text.pdf.PdfName.Category)
         {
-            _eventNameObj = eventNameObj;
-            _categoryNames = categoryNames;
-            _ocgNames = ocgNames;
-            Put(PdfName.Event, eventNameObj);
-            Put(PdfName.Category, categoryNames);
-            Put(PdfName.Ocgs, ocgNames);
+            EventNameObj = eventNameObj;
+            CategoryNames = categoryNames;
+            OCGNames = ocgNames;
         }
         public PdfObject EventNameObj
         {
