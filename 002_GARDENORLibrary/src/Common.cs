@@ -23,13 +23,13 @@ namespace GARDENOR.Library
 
             for (int I = 1; I <= length; I++)
             {
-                // Codes below 128 move up by 128 and codes above 128 move down, so applying this
+                // Codes below 128 move up by 128 and codes from 128 up move down, so applying this
                 // twice gives back the text: 65 becomes 193 and 193 becomes 65.
                 if (Strings.Asc(Strings.Mid(Text, I, 1)) < 128)
                 {
                     J = Conversions.ToString(Strings.Asc(Strings.Mid(Text, I, 1)) + 128);
                 }
-                else if (Strings.Asc(Strings.Mid(Text, I, 1)) > 128)
+                else if (Strings.Asc(Strings.Mid(Text, I, 1)) >= 128)
                 {
                     J = Conversions.ToString(Strings.Asc(Strings.Mid(Text, I, 1)) - 128);
                 }
@@ -109,32 +109,43 @@ namespace GARDENOR.Library
         {
             // Removing first keeps one entry per name. The new entry is then appended at the end,
             // always followed by the separator.
-            strInfo = DeleteItem(strInfo, strItemName, ";");
+            strInfo = DeleteItem(strInfo, strItemName, strSeperator, strPredicate);
             // An empty or null value leaves the entry removed, so PutItem with "" acts as a
             // delete.
             if (Strings.Len(strItemValue + "") > 0)
             {
+                // An info that does not end in the separator gets one first, so the new entry is
+                // not glued onto the last value.
+                if (Strings.Len(strInfo + "") > 0 && Strings.Right(strInfo, Strings.Len(strSeperator)) != strSeperator)
+                {
+                    strInfo = strInfo + strSeperator;
+                }
                 strInfo = strInfo + strItemName + strPredicate + strItemValue + strSeperator;
             }
             return strInfo;
         }
 
-        public static string DeleteItem(string strInfo, string strItemName, string strSeperator = ";")
+        public static string DeleteItem(string strInfo, string strItemName, string strSeperator = ";", string strPredicate = "=")
         {
             try
             {
                 int pos, posValue;
 
-                posValue = (int)FindItemPos(strInfo, strItemName, ";", "=");
+                posValue = (int)FindItemPos(strInfo, strItemName, strSeperator, strPredicate);
                 if (posValue > 0)
                 {
                     // Removes "name=value" together with its separator. Deleting "b" from
-                    // "a=1;b=2;c=3" keeps "a=1;" and "c=3", giving "a=1;c=3".
+                    // "a=1;b=2;c=3" keeps "a=1;" and "c=3", giving "a=1;c=3". A last entry with no
+                    // separator after it runs to the end of strInfo.
                     pos = Strings.InStr(posValue + 1, strInfo, strSeperator, CompareMethod.Binary);
                     string strFirst = Strings.Left(strInfo, posValue - 1);
                     if (pos > 0)
                     {
-                        strInfo = strFirst + Strings.Mid(strInfo, pos + 1);
+                        strInfo = strFirst + Strings.Mid(strInfo, pos + Strings.Len(strSeperator));
+                    }
+                    else
+                    {
+                        strInfo = strFirst;
                     }
                 }
             }
@@ -175,7 +186,6 @@ namespace GARDENOR.Library
         {
             objLog.WriteLine(Message);
             objLog.Flush(); // flush to file
-            objLog.Close();
         }
 
         public static object ZeroDblToDbNull(double dbl)

@@ -26,6 +26,8 @@ namespace Security.Tests
             Assert.Equal("a=1;c=3;b=2;", Common.PutItem("a=1;b=5;c=3;", "b", "2"));
             Assert.Equal("a=1;c=3;", Common.PutItem("a=1;b=5;c=3;", "b", ""));
             Assert.Equal("a=1;c=3", Common.DeleteItem("a=1;b=2;c=3", "b"));
+            Assert.Equal("a=1;", Common.DeleteItem("a=1;b=2", "b"));
+            Assert.Equal("b=2;a=5;", Common.PutItem("a=1;b=2", "a", "5"));
             Assert.Equal(0, Common.FindItemPos("ab=1;", "b"));
             Assert.Equal(6, Common.FindItemPos("ab=1;b=2;", "b"));
         }
@@ -77,8 +79,12 @@ namespace Security.Tests
         public void WriteTraceWritesTheMessageAndUserNameIsTheCurrentUser()
         {
             var path = Path.Combine(TestFiles.NewFolder(), "trace.log");
-            Common.WriteTrace(new StreamWriter(path), "started");
-            Assert.Equal("started" + Environment.NewLine, File.ReadAllText(path));
+            using (var log = new StreamWriter(path))
+            {
+                Common.WriteTrace(log, "started");
+                Common.WriteTrace(log, "done");
+            }
+            Assert.Equal("started" + Environment.NewLine + "done" + Environment.NewLine, File.ReadAllText(path));
             Assert.Equal(Environment.UserName, new Common().GetUserName());
             Assert.NotEqual("", new Common().GetUserName());
         }
