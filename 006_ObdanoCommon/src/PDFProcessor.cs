@@ -59,8 +59,23 @@ namespace Obdano.Common
                     try
                     {
                         PdfReader reader = new PdfReader(sourceFile);
-                        PdfStamper stamper = new PdfStamper(reader, new FileStream(destFile, FileMode.Create));
-                        stamper.Close();
+                        FileStream destStream = null;
+                        try
+                        {
+                            destStream = new FileStream(destFile, FileMode.Create);
+                            PdfStamper stamper = new PdfStamper(reader, destStream);
+                            stamper.Close();
+                        }
+                        finally
+                        {
+                            // Both files are released, also when the stamper fails, so the copy
+                            // below can replace the destination and the source can be deleted.
+                            if (destStream != null)
+                            {
+                                destStream.Close();
+                            }
+                            reader.Close();
+                        }
 
                         // The source is deleted only after the re-save succeeds. A file that fails
                         // is copied unchanged over any destination file and stays in the source
@@ -117,12 +132,26 @@ namespace Obdano.Common
                 // Reading the file and saving it again through a stamper produces the repaired
                 // copy, and FileMode.Create replaces any existing destination file.
                 PdfReader reader = new PdfReader(invalidFile);
-                PdfStamper stamper = new PdfStamper(reader, new FileStream(repairedFile, FileMode.Create));
-                stamper.Close();
+                FileStream repairedStream = null;
+                try
+                {
+                    repairedStream = new FileStream(repairedFile, FileMode.Create);
+                    PdfStamper stamper = new PdfStamper(reader, repairedStream);
+                    stamper.Close();
+                }
+                finally
+                {
+                    // Both files are released, also when the stamper fails.
+                    if (repairedStream != null)
+                    {
+                        repairedStream.Close();
+                    }
+                    reader.Close();
+                }
 
-                // Success sets the code to 0 but leaves the message from the last failure in
-                // place.
+                // Success sets the code to 0 and clears the message of an earlier failure.
                 opStatusCode = 0;
+                opStatusString = String.Empty;
             }
             catch (Exception Ex)
             {
@@ -158,13 +187,23 @@ namespace Obdano.Common
                     Rectangle sizePerfectRect = img.GetRectangle(imgHeight, imgWidth);
                     doc = new Document(sizePerfectRect, 0, 0, 0, 0);
 
-                    PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(pdfSigImage, FileMode.Create));
+                    FileStream pdfStream = new FileStream(pdfSigImage, FileMode.Create);
+                    try
+                    {
+                        PdfWriter writer = PdfWriter.GetInstance(doc, pdfStream);
 
-                    doc.Open();
-                    doc.Add(img);
-                    doc.Close();
-                    writer.Close();
+                        doc.Open();
+                        doc.Add(img);
+                        doc.Close();
+                        writer.Close();
+                    }
+                    finally
+                    {
+                        // The output file is released, also when adding the image fails.
+                        pdfStream.Close();
+                    }
                     opStatusCode = 0;
+                    opStatusString = String.Empty;
                 }
                 else
                 {

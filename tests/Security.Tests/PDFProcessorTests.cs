@@ -23,6 +23,18 @@ namespace Security.Tests
             return path;
         }
 
+        /// <summary>
+        /// A PDF with an owner password only: it reads, but the stamper refuses it.
+        /// </summary>
+        static string MakeOwnerLockedPdf(string dir, string name)
+        {
+            var path = Path.Combine(dir, name);
+            TestFiles.MakePdf(path + ".plain", 0, "Locked");
+            using (var stream = new FileStream(path, FileMode.Create))
+                PdfEncryptor.Encrypt(new PdfReader(path + ".plain"), stream, null, Encoding.ASCII.GetBytes("owner"), PdfWriter.ALLOW_PRINTING, PdfWriter.STRENGTH128BITS);
+            return path;
+        }
+
         [Fact]
         public void RepairPdfResavesDamagedFile()
         {
@@ -35,6 +47,7 @@ namespace Security.Tests
             processor.RepairPDF(damaged, repaired);
 
             Assert.Equal(0, processor.GetOperationStatusCode());
+            File.Open(repaired, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
             var reader = new PdfReader(repaired);
             Assert.False(reader.IsRebuilt());
             Assert.Contains("(Damaged but readable)", TestFiles.PageText(reader, 1));
@@ -62,6 +75,10 @@ namespace Security.Tests
             processor.RepairPDF(Path.Combine(dir, "missing.pdf"), Path.Combine(dir, "out.pdf"));
             Assert.Equal(1, processor.GetOperationStatusCode());
             Assert.Contains("missing.pdf", processor.GetOperationStatusString());
+
+            processor.RepairPDF(MakeOwnerLockedPdf(dir, "locked.pdf"), Path.Combine(dir, "out.pdf"));
+            Assert.Equal(1, processor.GetOperationStatusCode());
+            File.Open(Path.Combine(dir, "out.pdf"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
 
         [Fact]
@@ -111,6 +128,8 @@ namespace Security.Tests
             var dest = Directory.CreateDirectory(Path.Combine(dir, "out")).FullName;
             MakeDamagedPdf(source, "damaged.pdf");
             File.WriteAllText(Path.Combine(source, "notes.pdf"), "not a pdf");
+            var locked = File.ReadAllBytes(MakeOwnerLockedPdf(dir, "locked.pdf"));
+            File.WriteAllBytes(Path.Combine(source, "locked.pdf"), locked);
 
             etiPDFProcessor.RepairPDF_iText(source, dest);
 
@@ -118,6 +137,7 @@ namespace Security.Tests
             Assert.False(new PdfReader(Path.Combine(dest, "damaged.pdf")).IsRebuilt());
             Assert.True(File.Exists(Path.Combine(source, "notes.pdf")));
             Assert.Equal("not a pdf", File.ReadAllText(Path.Combine(dest, "notes.pdf")));
+            Assert.Equal(locked, File.ReadAllBytes(Path.Combine(dest, "locked.pdf")));
         }
     }
 }
