@@ -219,7 +219,7 @@ namespace MergePDF
                 // Explicit destination "page XYZ left top zoom". E.g. after a 3-page first file, a
                 // 792-high page gives "4 XYZ 0 792 0": the top-left of its first page, with zoom 0
                 // keeping the current zoom.
-                nextGeneratedOutline["Page"] = string.Format("{0} XYZ 0 {1} 0", pageOffset + 1, pageSize.Height);
+                nextGeneratedOutline["Page"] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} XYZ 0 {1} 0", pageOffset + 1, pageSize.Height);
                 if (bookmarks != null)
                     nextGeneratedOutline["Kids"] = bookmarks;
                 outlines.Add(nextGeneratedOutline);
@@ -234,6 +234,10 @@ namespace MergePDF
 
             pdfCopier.Outlines = outlines;
             document.Close();
+            foreach (var sourceReader in pdfReader)
+            {
+                sourceReader.Close();
+            }
 
             // Re-reads the merged bytes so remote go-to actions that name destinations now inside
             // this file become local jumps, then writes them back out.

@@ -14,7 +14,7 @@ namespace Security.Tests
         /// </summary>
         static void MakeSource(string path, int pages, string name, bool link)
         {
-            var document = new Document(PageSize.A4);
+            var document = new Document(new Rectangle(595.3f, 841.9f));
             var writer = PdfWriter.GetInstance(document, new FileStream(path, FileMode.Create));
             document.Open();
             for (int page = 1; page <= pages; page++)
@@ -49,7 +49,17 @@ namespace Security.Tests
             var sources = Sources(dir);
             var result = Path.Combine(dir, "merged.pdf");
 
-            Assert.Equal(0, TestFiles.Run("MergePDF", dir, out _, "-s", Path.Combine(dir, "in") + "\\*.pdf", "-d", result));
+            // A decimal comma in the culture does not reach the bookmark destinations.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(0, TestFiles.Run("MergePDF", dir, out _, "-s", Path.Combine(dir, "in") + "\\*.pdf", "-d", result));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             var reader = new PdfReader(result);
             Assert.Equal(5, reader.NumberOfPages);
@@ -60,7 +70,7 @@ namespace Security.Tests
             {
                 // The code cuts the title at the last '\', so on Linux the folder stays in it.
                 Assert.Equal(sources[i].Substring(0, sources[i].Length - 4), outlines[i]["Title"]);
-                Assert.StartsWith((offset + 1) + " ", (string)outlines[i]["Page"]);
+                Assert.Equal((offset + 1) + " XYZ 0 841.9 0", outlines[i]["Page"]);
                 var own = Assert.Single((System.Collections.Generic.IList<System.util.INullValueDictionary<string, object>>)outlines[i]["Kids"]);
                 Assert.Equal("Own", own["Title"]);
                 Assert.StartsWith((offset + Pages(sources[i])) + " ", (string)own["Page"]);
