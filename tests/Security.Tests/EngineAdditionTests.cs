@@ -109,7 +109,10 @@ namespace Security.Tests
                 Assert.Equal(200, source.Get(16300, bytes, 0, 200));
                 Assert.Equal(new ArraySegment<byte>(data, 16300, 200), new ArraySegment<byte>(bytes));
                 Assert.Equal(data[39999], source.Get(39999));
-                Assert.Throws<EndOfStreamException>(() => source.Get(40000));
+                Assert.Equal(-1, source.Get(40000));
+                Assert.Equal(100, source.Get(39900, bytes, 0, 200));
+                Assert.Equal(50, source.Get(39950, bytes, 0, 100));
+                Assert.Equal(-1, source.Get(40000, bytes, 0, 10));
             }
         }
 

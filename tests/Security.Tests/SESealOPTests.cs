@@ -133,6 +133,8 @@ namespace Security.Tests
             Assert.Throws<ArgumentNullException>(() => op.GetSES_HeaderID());
             Assert.Throws<ArgumentNullException>(() => op.GetSES_SignatureVersion());
             Assert.Throws<ArgumentNullException>(() => op.GetDerSESeal(null));
+            var time = new DerUtcTime(new DateTime(2024, 1, 1), 2049);
+            Assert.Throws<ArgumentException>(() => SES_ESPropertyInfo.GetInstance(new DerSequence(new DerInteger(1), new DerIA5String("n"), new DerSequence(), time, time, time)));
         }
     }
 }

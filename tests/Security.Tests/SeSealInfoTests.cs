@@ -46,7 +46,7 @@ namespace Security.Tests
             SeSealInfo.FreeSESeal();
             ex = Assert.Throws<Exception>(() => SeSealInfo.GetSealEsID());
             Assert.Contains("0x0A000002", ex.Message);
-            Assert.StartsWith("no seal or seal signature is loaded\0", SeSealInfo.GetErrInfo(0x0A000002));
+            Assert.Equal("no seal or seal signature is loaded", SeSealInfo.GetErrInfo(0x0A000002));
         }
 
         [Fact]
@@ -56,12 +56,14 @@ namespace Security.Tests
             var seal = SESealOPTests.BuildSeal(null, "2024-03-06 00:00:00", "2029-03-06 00:00:00");
             SeSealInfo.InitSESeal(seal, (uint)seal.Length);
             Assert.Equal(0u, SeSealInfo.VerifySeal(userCert, 0));
+            Assert.Equal(0u, SeSealInfo.VerifySESealSignature());
             Assert.Equal(0u, SeSealInfo.VerifySeal(userCert, 1));
             Assert.NotEqual(0u, SeSealInfo.VerifySeal("bm90IGEgY2VydA==", 1));
 
             var tampered = Tampered(seal, "Test Co seal");
             SeSealInfo.InitSESeal(tampered, (uint)tampered.Length);
             Assert.Equal(0x0A000006u, SeSealInfo.VerifySeal(userCert, 0));
+            Assert.Equal(0x0A000006u, SeSealInfo.VerifySESealSignature());
 
             var expired = SESealOPTests.BuildSeal(null, "2020-01-01 00:00:00", "2021-01-01 00:00:00");
             SeSealInfo.InitSESeal(expired, (uint)expired.Length);

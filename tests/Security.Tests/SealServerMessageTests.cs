@@ -45,8 +45,9 @@ namespace Security.Tests
         public void QrMessagesReadAndWriteJson()
         {
             var custom = new Custom();
-            Assert.Equal(0, custom.FromJsonString("{\"qrcodeid\":\"id7\",\"qrstatus\":\"10\"}"));
+            Assert.Equal(0, custom.FromJsonString("{\"qrcodeid\":\"id7\",\"qrstatus\":\"10\",\"Seals\":[{},{}]}"));
             Assert.Equal("id7", custom.qrcodeid);
+            Assert.Equal(2, custom.Seals.Count);
             Assert.Equal(-1, custom.FromJsonString("{'qrcodeid':"));
             Assert.Equal("10", custom.qrstatus);
 

@@ -42,6 +42,10 @@ namespace SealServer
                 // The JSON is parsed into a fresh instance and its properties are then copied onto
                 // this one, so existing references to this object see the new values.
                 Custom rsp = (Custom)JsonConvert.DeserializeObject(json, typeof(Custom));
+                // Seals, qrinfo and certobject are public fields, so they are assigned directly.
+                this.Seals = rsp.Seals;
+                this.qrinfo = rsp.qrinfo;
+                this.certobject = rsp.certobject;
                 HxUtil.PropertiesCopy<Custom, Custom>(this, rsp);
                 return 0;
 

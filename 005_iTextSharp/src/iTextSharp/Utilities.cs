@@ -4,6 +4,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Reflection;
 using System.Diagnostics;
+using System.Globalization;
 using System.Threading;
 namespace iTextSharp
 {
@@ -20,7 +21,8 @@ namespace iTextSharp
             {
                 // int.Parse only accepts values within the int range. Longer text is checked in
                 // 8-character chunks, because any 8 digits (at most 99,999,999) fit in an int. For
-                // example, "123456789012" is checked as "12345678" and "9012".
+                // example, "123456789012" is checked as "12345678" and "9012". A sign or white
+                // space is allowed only at the ends of the whole text, as int.Parse allows it.
                 if (number.Length > 8)
                 {
                     for (int i = 0; i * 8 < number.Length; i++)
@@ -28,7 +30,10 @@ namespace iTextSharp
                         int leng = number.Length - i * 8;
                         leng = leng >= 8 ? 8 : leng;
                         string str_1_8 = number.Substring(i * 8, leng);
-                        int.Parse(str_1_8);
+                        NumberStyles style = NumberStyles.None;
+                        if (i == 0) style |= NumberStyles.AllowLeadingWhite | NumberStyles.AllowLeadingSign;
+                        if (i * 8 + leng == number.Length) style |= NumberStyles.AllowTrailingWhite;
+                        int.Parse(str_1_8, style);
                     }
                 }
                 else
@@ -57,7 +62,7 @@ namespace iTextSharp
             binFormatter.Serialize(memStream, obj);
             memStream.Position = 0;
 
-            byte[] bytes = memStream.GetBuffer();
+            byte[] bytes = new byte[memStream.Length];
             memStream.Read(bytes, 0, bytes.Length);
             memStream.Close();
 

@@ -60,7 +60,7 @@ namespace iTextSharp.text.io {
         public int Get(long position) {
             var ret = new byte[1];
             int n = Get(position, ret, 0, 1);
-            if (n <= 0) return 0;
+            if (n <= 0) return -1;
             return ret[0];
         }
 
@@ -76,8 +76,9 @@ namespace iTextSharp.text.io {
                 var buff = new byte[Math.Max(BufferSize, len)];
                 _fs.Seek(position, SeekOrigin.Begin);
                 int count = _fs.Read(buff, 0, buff.Length);
-                // This throws even when part of the request was already served from the cache.
-                if (count == 0) throw new EndOfStreamException();
+                // At the end of the file the bytes already served from the cache are returned, or
+                // -1 when there are none.
+                if (count == 0) return readCount > 0 ? readCount : -1;
                 _cBuffer.Put(position, buff, count);
                 readCount2 = _cBuffer.Get(position, bytes, off, len);
             }

@@ -36,6 +36,9 @@ namespace iTextSharp.text.html.simpleparser
             // Drawing on the line canvas puts the outline over the cell's background and text
             // layers.
             PdfContentByte cb = canvases[PdfPTable.LINECANVAS];
+            // The colour is set before the path and restored after the stroke.
+            cb.SaveState();
+            cb.SetColorStroke(new BaseColor(Color.Black));
             // The inset is applied on every side, so width and height shrink by twice the fitness.
             // For example, a 100-wide cell with fitness 3 gets a 94-wide outline starting 3 in
             // from the left.
@@ -45,8 +48,8 @@ namespace iTextSharp.text.html.simpleparser
               position.Right - position.Left - 2 * _fitness,
               position.Top - position.Bottom - 2 * _fitness,
               _roundness, _roundedCorners);
-              cb.SetColorStroke(new BaseColor(Color.Black));
               cb.Stroke();
+              cb.RestoreState();
         }
     }
 }

@@ -84,8 +84,7 @@ namespace iTextSharp.text.pdf.security {
                         "sequence wrong size for a SES_ESPropertyInfo", "seq");
             }
 
-            // Any element that fails to parse is swallowed: fields up to the failure are kept and
-            // the rest stay null, so callers must allow for null getters.
+            // An element of the wrong type is rejected as a bad sequence.
             try {
                 type = DerInteger.GetInstance(seq[0]);
                 name = DerUtf8String.GetInstance(seq[1]);
@@ -95,7 +94,8 @@ namespace iTextSharp.text.pdf.security {
                 createDate = DerUtcTime.GetInstance(seq[3]);
                 validStart = DerUtcTime.GetInstance(seq[4]);
                 validEnd = DerUtcTime.GetInstance(seq[5]);
-            } catch (Exception) {
+            } catch (Exception e) {
+                throw new ArgumentException("bad element in a SES_ESPropertyInfo", "seq", e);
             } // 序列化错误
         }
 
@@ -112,9 +112,6 @@ namespace iTextSharp.text.pdf.security {
 
         public Asn1UtcTime ValidEndTime => validEnd;
 
-        /// <summary>
-        /// Fields left null by a failed parse end up in the encoding as well.
-        /// </summary>
         public override Asn1Object ToAsn1Object() {
             return new DerSequence(type, name, certList, createDate, validStart,
                     validEnd);

@@ -239,7 +239,8 @@ namespace iTextSharp.text.pdf.security
 
             // 非法参数检查, cert检查
             if (type <= 0 || name == null || name.Equals("") || cert == null ||
-                createDate == null || createDate.Equals(""))
+                createDate == null || createDate.Equals("") || validStart == null || validStart.Equals("") ||
+                validEnd == null || validEnd.Equals(""))
             {
                 throw new ArgumentNullException("invalid parameter");
             }
@@ -514,12 +515,14 @@ namespace iTextSharp.text.pdf.security
         // 获取自定义扩展数据
         public ExtData[] GetSES_SealCustomData()
         {
-            int num = seal.SES_SealInfo.ExtDatas.Count;
+            SES_SealInfo sealInfo = GetSES_SealInfo();
+            // A seal without extension data gives an empty array.
+            int num = sealInfo.ExtDatas == null ? 0 : sealInfo.ExtDatas.Count;
             ExtData[] extData = new ExtData[num];
 
             for (int i = 0; i < num; i++)
             {
-                extData[i] = ExtData.GetInstance(seal.SES_SealInfo.ExtDatas[i]);
+                extData[i] = ExtData.GetInstance(sealInfo.ExtDatas[i]);
             }
 
             return extData;

@@ -147,12 +147,11 @@ namespace iTextSharp.text.pdf.security {
             XFreeSESeal();
         }
         /// <summary>
-        /// Calls the signature verification entry point, the same one VerifySESSignature calls, so
-        /// it works on the signature loaded by InitSESSignature rather than on the seal.
+        /// Verifies the signature of the seal loaded by InitSESeal.
         /// </summary>
         public static UInt32 VerifySESealSignature()//印章完整性验证
         {
-            return XVerifySESSignature();
+            return XVerifySESeal();
         }
 
         /// <summary>
@@ -625,13 +624,12 @@ namespace iTextSharp.text.pdf.security {
         /**************获取错误信息***************************/
         public static String GetErrInfo(UInt32 iErrCode)
         {
-            // The native call fills a fixed 128-byte buffer; all 128 bytes are decoded with the
-            // system default code page, so any unused bytes after the message end up in the
-            // returned string.
+            // The native call fills a fixed 128-byte buffer and reports the message length; that
+            // many bytes are decoded with the system default code page.
             byte[] pErrInfo = new byte[128];
             UInt32 iErrInfoLen = 128;
             XGetSealError(iErrCode, pErrInfo, ref iErrInfoLen);
-            string s = System.Text.Encoding.Default.GetString(pErrInfo);
+            string s = System.Text.Encoding.Default.GetString(pErrInfo, 0, (int)iErrInfoLen);
             return s;
         }
         /***************服务器签章主要接口 end***************************/
