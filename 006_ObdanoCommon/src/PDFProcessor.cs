@@ -59,21 +59,18 @@ namespace Obdano.Common
                     try
                     {
                         PdfReader reader = new PdfReader(sourceFile);
-                        FileStream destStream = null;
+                        // Both files are released, also when the stamper fails, so the copy below
+                        // can replace the destination and the source can be deleted.
                         try
                         {
-                            destStream = new FileStream(destFile, FileMode.Create);
-                            PdfStamper stamper = new PdfStamper(reader, destStream);
-                            stamper.Close();
+                            using (FileStream destStream = new FileStream(destFile, FileMode.Create))
+                            {
+                                PdfStamper stamper = new PdfStamper(reader, destStream);
+                                stamper.Close();
+                            }
                         }
                         finally
                         {
-                            // Both files are released, also when the stamper fails, so the copy
-                            // below can replace the destination and the source can be deleted.
-                            if (destStream != null)
-                            {
-                                destStream.Close();
-                            }
                             reader.Close();
                         }
 
@@ -132,20 +129,17 @@ namespace Obdano.Common
                 // Reading the file and saving it again through a stamper produces the repaired
                 // copy, and FileMode.Create replaces any existing destination file.
                 PdfReader reader = new PdfReader(invalidFile);
-                FileStream repairedStream = null;
+                // Both files are released, also when the stamper fails.
                 try
                 {
-                    repairedStream = new FileStream(repairedFile, FileMode.Create);
-                    PdfStamper stamper = new PdfStamper(reader, repairedStream);
-                    stamper.Close();
+                    using (FileStream repairedStream = new FileStream(repairedFile, FileMode.Create))
+                    {
+                        PdfStamper stamper = new PdfStamper(reader, repairedStream);
+                        stamper.Close();
+                    }
                 }
                 finally
                 {
-                    // Both files are released, also when the stamper fails.
-                    if (repairedStream != null)
-                    {
-                        repairedStream.Close();
-                    }
                     reader.Close();
                 }
 
@@ -187,8 +181,8 @@ namespace Obdano.Common
                     Rectangle sizePerfectRect = img.GetRectangle(imgHeight, imgWidth);
                     doc = new Document(sizePerfectRect, 0, 0, 0, 0);
 
-                    FileStream pdfStream = new FileStream(pdfSigImage, FileMode.Create);
-                    try
+                    // The output file is released, also when adding the image fails.
+                    using (FileStream pdfStream = new FileStream(pdfSigImage, FileMode.Create))
                     {
                         PdfWriter writer = PdfWriter.GetInstance(doc, pdfStream);
 
@@ -196,11 +190,6 @@ namespace Obdano.Common
                         doc.Add(img);
                         doc.Close();
                         writer.Close();
-                    }
-                    finally
-                    {
-                        // The output file is released, also when adding the image fails.
-                        pdfStream.Close();
                     }
                     opStatusCode = 0;
                     opStatusString = String.Empty;
