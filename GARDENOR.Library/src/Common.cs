@@ -17,8 +17,7 @@ namespace GARDENOR.Library
 
         public static string SimpleCrypt(string Text)
         {
-            string TempValue;
-            string J = "";
+            int charCode = 0;
             int length = Strings.Len(Text);
 
             for (int I = 1; I <= length; I++)
@@ -27,16 +26,15 @@ namespace GARDENOR.Library
                 // twice gives back the text: 65 becomes 193 and 193 becomes 65.
                 if (Strings.Asc(Strings.Mid(Text, I, 1)) < 128)
                 {
-                    J = Conversions.ToString(Strings.Asc(Strings.Mid(Text, I, 1)) + 128);
+                    charCode = Strings.Asc(Strings.Mid(Text, I, 1)) + 128;
                 }
                 else if (Strings.Asc(Strings.Mid(Text, I, 1)) >= 128)
                 {
-                    J = Conversions.ToString(Strings.Asc(Strings.Mid(Text, I, 1)) - 128);
+                    charCode = Strings.Asc(Strings.Mid(Text, I, 1)) - 128;
                 }
-                TempValue = Conversions.ToString(Strings.Chr(Conversions.ToInteger(J)));
                 // Replaces one character in place. The length stays the same, so the loop bound
                 // holds.
-                Text = Strings.Left(Text, I - 1) + TempValue + Strings.Mid(Text, I + 1);
+                Text = Strings.Left(Text, I - 1) + Strings.Chr(charCode) + Strings.Mid(Text, I + 1);
             }
 
             return Text;
@@ -204,7 +202,7 @@ namespace GARDENOR.Library
         }
 
         // <NAME>
-        // sqIsoDate:  Converts a VB Date format to an ISO format
+        // SqlIsoDate:  Converts a VB Date format to an ISO format
         // <PARAMETERS>        No.   Name        Description of Parameter
         //                      1.   DateIn      VB Date
         // <PARAMETERS - RETURNS>         Description of Return Value
@@ -324,7 +322,7 @@ namespace GARDENOR.Library
         }
 
         // <NAME>
-        // sqDateStrWithNull:    Adds SQL Quotes to a Date Time If not an empty DateTime
+        // SqlDateStrWithNull:    Adds SQL Quotes to a Date Time If not an empty DateTime
         // <PARAMETERS>        No.   Name        Description of Parameter
         //                      1.   pvarDate    Date
         // <RETURNS>   Null or the ISO date string with single quotes.
