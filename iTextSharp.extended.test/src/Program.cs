@@ -10,15 +10,15 @@ namespace iTextSharp.extended.test
     {
         static void Main(string[] args)
         {
-            var dest = @"F:\pdf-test\pdf-in.pdf";
-            var src = @"F:\pdf-test\pdf-out.pdf";
+            var src = @"F:\pdf-test\pdf-in.pdf";
+            var dest = @"F:\pdf-test\pdf-out.pdf";
 
             var converter = new PdfContentToGrayscaleConverter();
 
             // The reader stays open through the whole loop because every imported page is read
             // from it until the writer closes.
-            var reader = new PdfReader(dest);
-            using (var outputStream = new FileStream(src, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+            var reader = new PdfReader(src);
+            using (var outputStream = new FileStream(dest, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
             {
                 // The first page's rotated size only seeds the document; each page sets its own
                 // size before NewPage.
@@ -54,13 +54,10 @@ namespace iTextSharp.extended.test
                 // pages.
                 document.Close();
                 document.Dispose();
-                document = null;
                 writer.Close();
                 writer.Dispose();
-                writer = null;
                 reader.Close();
                 reader.Dispose();
-                reader = null;
             }
             Console.ReadLine();
         }
