@@ -181,10 +181,10 @@ namespace MergePDF
         /// <returns>byte array of the result, sufficient to create a new PDF</returns>
         private static byte[] MergePdfs(string[] srcNames, string[] titles)
         {
-            PdfReader[] pdfReader = new PdfReader[srcNames.Length];
+            PdfReader[] pdfReaders = new PdfReader[srcNames.Length];
             for (int i = 0; i < srcNames.Length; ++i)
             {
-                pdfReader[i] = new PdfReader(srcNames[i]);
+                pdfReaders[i] = new PdfReader(srcNames[i]);
             }
 
             var outputStream = new MemoryStream();
@@ -195,27 +195,27 @@ namespace MergePDF
 
             List<INullValueDictionary<string, object>> outlines = new List<INullValueDictionary<string, object>>();
             int pageOffset = 0;
-            for (int index = 0; index < pdfReader.Length; index++)
+            for (int index = 0; index < pdfReaders.Length; index++)
             {
-                var n = pdfReader[index].NumberOfPages;
+                var n = pdfReaders[index].NumberOfPages;
                 for (int i = 1; i <= n; i++)
                 {
                     // Page numbers in iTextSharp start at 1.
-                    pdfCopier.AddPage(pdfCopier.GetImportedPage(pdfReader[index], i));
+                    pdfCopier.AddPage(pdfCopier.GetImportedPage(pdfReaders[index], i));
                 }
                 // Resolves this source's named destinations into explicit page references before
                 // its bookmarks are read.
-                pdfReader[index].ConsolidateNamedDestinations();
+                pdfReaders[index].ConsolidateNamedDestinations();
 
                 // Create the outlines (bookmarks)
-                var bookmarks = SimpleBookmark.GetBookmark(pdfReader[index]);
+                var bookmarks = SimpleBookmark.GetBookmark(pdfReaders[index]);
                 // Moves the source's own bookmarks past the pages already copied, so they point
                 // into the merged document.
                 SimpleBookmark.ShiftPageNumbers(bookmarks, pageOffset, null);
                 var nextGeneratedOutline = new NullValueDictionary<string, object>();
                 nextGeneratedOutline["Title"] = titles[index];
                 nextGeneratedOutline["Action"] = "GoTo";
-                var pageSize = pdfReader[index].GetPageSize(1);
+                var pageSize = pdfReaders[index].GetPageSize(1);
                 // Explicit destination "page XYZ left top zoom". E.g. after a 3-page first file, a
                 // 792-high page gives "4 XYZ 0 792 0": the top-left of its first page, with zoom 0
                 // keeping the current zoom.
@@ -225,7 +225,7 @@ namespace MergePDF
                 outlines.Add(nextGeneratedOutline);
 
                 // Offsets named destinations the same way as the bookmarks.
-                pdfCopier.AddNamedDestinations(SimpleNamedDestination.GetNamedDestination(pdfReader[index], false), pageOffset);
+                pdfCopier.AddNamedDestinations(SimpleNamedDestination.GetNamedDestination(pdfReaders[index], false), pageOffset);
 
                 // Must come after the bookmarks and destinations are built, which rely on the
                 // offset before this document.
@@ -234,7 +234,7 @@ namespace MergePDF
 
             pdfCopier.Outlines = outlines;
             document.Close();
-            foreach (var sourceReader in pdfReader)
+            foreach (var sourceReader in pdfReaders)
             {
                 sourceReader.Close();
             }
@@ -268,7 +268,7 @@ namespace MergePDF
                 // Uses the rotated size so the centre and diagonal follow the page as displayed.
                 var pageSize = reader.GetPageSizeWithRotation(pageNumber);
                 var pdfPageContent = stamper.GetOverContent(pageNumber);
-                var font = BaseFont.CreateFont("Helvetica-Bold", Encoding.ASCII.EncodingName, false);
+                var font = BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, Encoding.ASCII.EncodingName, false);
 
                 pdfPageContent.SetFontAndSize(font, 40);
                 // Components range from 0 to 255; equal values of 200 give light grey.
