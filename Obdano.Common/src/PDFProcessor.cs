@@ -170,16 +170,15 @@ namespace Obdano.Common
                 if (extension == ".jpg" || extension == ".jpeg" || extension == ".gif" || extension == ".png" ||
                     extension == ".tif" || extension == ".tiff" || extension == ".bmp")
                 {
-                    Document doc = null;
                     iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(imageFile);
 
-                    Single imgHeight = img.GetTop(0);
-                    Single imgWidth = img.GetBottom(0);
+                    Single imgTop = img.GetTop(0);
+                    Single imgBottom = img.GetBottom(0);
 
                     // The page rectangle is taken from the image and given zero margins, so the
                     // output is one page the size of the image.
-                    Rectangle sizePerfectRect = img.GetRectangle(imgHeight, imgWidth);
-                    doc = new Document(sizePerfectRect, 0, 0, 0, 0);
+                    Rectangle sizePerfectRect = img.GetRectangle(imgTop, imgBottom);
+                    Document doc = new Document(sizePerfectRect, 0, 0, 0, 0);
 
                     // The output file is released, also when adding the image fails.
                     using (FileStream pdfStream = new FileStream(pdfSigImage, FileMode.Create))
