@@ -18,9 +18,9 @@ namespace iTextSharp.text.pdf.security
         private DerBoolean critical;
         private DerOctetString extnValue;
 
-        public static ExtData GetInstance(Asn1TaggedObject obj, bool explicity)
+        public static ExtData GetInstance(Asn1TaggedObject obj, bool explicitly)
         {
-            return GetInstance(Asn1Sequence.GetInstance(obj, explicity));
+            return GetInstance(Asn1Sequence.GetInstance(obj, explicitly));
         }
 
         public static ExtData GetInstance(object obj)

@@ -59,8 +59,6 @@ namespace iTextSharp.text.pdf.security {
             this.picture = picture;
             if (extDatas != null) {
                 this.extDatas = new DerSequence(extDatas);
-            } else {
-                extDatas = null;
             }
         }
 

@@ -11,8 +11,8 @@ namespace iTextSharp.text.pdf.security {
         private DerBitString signature;
 
         public static SES_Signature GetInstance(Asn1TaggedObject obj,
-                bool explicity) {
-            return GetInstance(Asn1Sequence.GetInstance(obj, explicity));
+                bool explicitly) {
+            return GetInstance(Asn1Sequence.GetInstance(obj, explicitly));
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace iTextSharp.text.pdf.security
             asn1 = (Asn1Sequence)dis.ReadObject();
 
             // 初始化，包括分配存储空间和初始化成员等
-            this.seal = SESeal.GetInstance((object)asn1);
+            this.seal = SESeal.GetInstance(asn1);
             return this.seal;
         }
 
@@ -96,7 +96,7 @@ namespace iTextSharp.text.pdf.security
 
             dis = new Asn1InputStream(rawData);
             asn1Seq = (Asn1Sequence)dis.ReadObject();
-            this.plainInfo = SES_PlainInfo.GetInstance((object)asn1Seq);
+            this.plainInfo = SES_PlainInfo.GetInstance(asn1Seq);
             return this.plainInfo;
         }
 
@@ -110,13 +110,8 @@ namespace iTextSharp.text.pdf.security
         public SESeal CreateSESealStruct(SES_SealInfo esealInfo, SES_SignInfo signInfo)
         {
             // Storing the new seal makes the Get methods read it afterwards.
-            SESeal seal = new SESeal(esealInfo, signInfo);
-            if (seal != null)
-            {
-                this.seal = seal;
-                return seal;
-            }
-            return null;
+            this.seal = new SESeal(esealInfo, signInfo);
+            return this.seal;
         }
 
         // 根据三个结构，生成印章签名结构体SESeal，返回DER格式编码的印章
@@ -151,12 +146,7 @@ namespace iTextSharp.text.pdf.security
             derVersion = new DerInteger(version);
             derVID = new DerIA5String(vid);
 
-            SES_Header headerInfo = new SES_Header(derID, derVersion, derVID);
-            if (headerInfo != null)
-            {
-                return headerInfo;
-            }
-            return null;
+            return new SES_Header(derID, derVersion, derVID);
 
         }
 
@@ -211,12 +201,7 @@ namespace iTextSharp.text.pdf.security
                 }
             }
 
-            SES_SealInfo sesSealInfo = new SES_SealInfo(header, derEsID, property, picture, extDatas);
-            if (sesSealInfo != null)
-            {
-                return sesSealInfo;
-            }
-            return null;
+            return new SES_SealInfo(header, derEsID, property, picture, extDatas);
         }
 
         // CreateSES_SealInfo(),根据结构成员，生成SES_SealInfo, 返回DER格式编码
@@ -276,12 +261,7 @@ namespace iTextSharp.text.pdf.security
             derValidStartTime = new DerUtcTime(validStartDt, 2049);
             derValidEndTime = new DerUtcTime(validEndDt, 2049);
 
-            SES_ESPropertyInfo property = new SES_ESPropertyInfo(derType, derName, derCerts, derCreateTime, derValidStartTime, derValidEndTime);
-            if (property != null)
-            {
-                return property;
-            }
-            return null;
+            return new SES_ESPropertyInfo(derType, derName, derCerts, derCreateTime, derValidStartTime, derValidEndTime);
         }
 
         // CreateSES_ESPropertyInfo(),根据结构成员，生成印章属性结构SES_ESPropertyInfo,通过指针返回
@@ -314,12 +294,7 @@ namespace iTextSharp.text.pdf.security
 
 
             // 生成图片结构SES_ESPictrueInfo并返回
-            SES_ESPictrueInfo picture = new SES_ESPictrueInfo(derType, derData, derWidth, derHeight);
-            if (picture != null)
-            {
-                return picture;
-            }
-            return null;
+            return new SES_ESPictrueInfo(derType, derData, derWidth, derHeight);
         }
 
         // CreateSES_ESPictrueInfo(),根据结构成员，生成印章图片数据结构SES_ESPictrueInfo，通过指针返回
@@ -347,12 +322,7 @@ namespace iTextSharp.text.pdf.security
             derSignLabel = new DerObjectIdentifier(signLabel);
             derSignDate = new DerBitString(signDate);
 
-            SES_SignInfo signInfo = new SES_SignInfo(derCert, derSignLabel, derSignDate);
-            if (signInfo != null)
-            {
-                return signInfo;
-            }
-            return null;
+            return new SES_SignInfo(derCert, derSignLabel, derSignDate);
         }
 
         // CreateSES_SignInfo(),根据结构成员，生成印章签名结构SES_SignInfo,通过指针返回
@@ -408,9 +378,9 @@ namespace iTextSharp.text.pdf.security
         // GetSES_SealesID(),获取印章结构里的印章ID,通过指针返回
         public String GetSES_SealesID()
         {
-            SES_SealInfo signInfo = GetSES_SealInfo();
+            SES_SealInfo sealInfo = GetSES_SealInfo();
 
-            return signInfo.esID.GetString();
+            return sealInfo.esID.GetString();
         }
 
         // 获取印章属性结构指针
@@ -593,7 +563,7 @@ namespace iTextSharp.text.pdf.security
             }
 
             this.sign = SES_Signature.GetInstance(asn1Seq);
-            return SES_Signature.GetInstance(asn1Seq);
+            return this.sign;
         }
 
         // 从BASE64的编码中获取印章数据结构，返回印章签名结构指针，供以下接口解析结构使用
@@ -611,9 +581,6 @@ namespace iTextSharp.text.pdf.security
         // 根据成员，创建有签名结构，返回TBS_Sign结构指针
         public TBS_Sign CreateTBS_SignStruct(int version, SESeal seal, DerBitString timeStamp, byte[] dataHash, string propertyInfo, byte[] cert, string signAlgorithm)
         {
-            int tmpVersion = 0;
-            SESeal tmpSeal = null;
-            DerBitString tmpTimeStamp = null;
             DerBitString tmpDataHash = null;
             DerIA5String tmpPropertyInfo = null;
             DerOctetString tmpCert = null;
@@ -626,22 +593,13 @@ namespace iTextSharp.text.pdf.security
                 throw new ArgumentNullException("invalid parameter");
             }
 
-            tmpVersion = version;
-            tmpSeal = seal;
-            tmpTimeStamp = timeStamp;
             tmpDataHash = new DerBitString(dataHash);
             tmpPropertyInfo = new DerIA5String(propertyInfo);
             tmpCert = new DerOctetString(cert);
             tmpOid = new DerObjectIdentifier(signAlgorithm);
 
 
-            TBS_Sign tbs = new TBS_Sign(new DerInteger(tmpVersion), tmpSeal, tmpTimeStamp, tmpDataHash, tmpPropertyInfo, tmpCert, tmpOid);
-            if (tbs != null)
-            {
-                return tbs;
-            }
-
-            return null;
+            return new TBS_Sign(new DerInteger(version), seal, timeStamp, tmpDataHash, tmpPropertyInfo, tmpCert, tmpOid);
         }
 
         // 获取待签名结构指针
@@ -671,13 +629,7 @@ namespace iTextSharp.text.pdf.security
             DerBitString tmpSignData = new DerBitString(signData);
 
             // 创建印章签名结构SES_Signature
-            SES_Signature ses_sign = new SES_Signature(tbs, tmpSignData);
-            if (ses_sign != null)
-            {
-                return ses_sign;
-            }
-
-            return null;
+            return new SES_Signature(tbs, tmpSignData);
         }
 
         // CreateSES_Signatrue()， 根据成员，创建印章签名结构，返回DER格式编码的印章

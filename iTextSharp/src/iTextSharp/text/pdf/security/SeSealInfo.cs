@@ -58,7 +58,7 @@ namespace iTextSharp.text.pdf.security {
         [DllImport("ESealApi.dll")]
         public static extern UInt32 XGetSeSVersion(ref UInt32 iSeSVersion);
         [DllImport("ESealApi.dll")]
-        public static extern UInt32 XGetSeSTime(ref UInt32 iSignTimeLen);
+        public static extern UInt32 XGetSeSTime(ref UInt32 iSignTime);
         [DllImport("ESealApi.dll")]
         public static extern UInt32 XGetSeSDataHash(byte[] szDataHash, ref UInt32 iDataHashLen);
         [DllImport("ESealApi.dll")]
@@ -401,11 +401,11 @@ namespace iTextSharp.text.pdf.security {
 
             // The variable name says length, but the value returned is what the native call writes
             // as the signature time.
-            uint ulSignTimeLen = 0;
-            uint iRtn = XGetSeSTime(ref ulSignTimeLen);
+            uint ulSignTime = 0;
+            uint iRtn = XGetSeSTime(ref ulSignTime);
             if (iRtn != 0)
                 throw new Exception(String.Format("获取签章时间失败,错误码：0x{0:X8}", iRtn));
-            return ulSignTimeLen;
+            return ulSignTime;
         }
 
 
