@@ -130,8 +130,7 @@ namespace SealServer
         /// </summary>
         public string ToJsonString()
         {
-            string strBack = JsonConvert.SerializeObject(this);
-            return strBack;
+            return JsonConvert.SerializeObject(this);
         }
     }
     /// <summary>

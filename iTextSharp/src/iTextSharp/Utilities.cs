@@ -27,13 +27,13 @@ namespace iTextSharp
                 {
                     for (int i = 0; i * 8 < number.Length; i++)
                     {
-                        int leng = number.Length - i * 8;
-                        leng = leng >= 8 ? 8 : leng;
-                        string str_1_8 = number.Substring(i * 8, leng);
+                        int chunkLength = number.Length - i * 8;
+                        chunkLength = chunkLength >= 8 ? 8 : chunkLength;
+                        string chunk = number.Substring(i * 8, chunkLength);
                         NumberStyles style = NumberStyles.None;
                         if (i == 0) style |= NumberStyles.AllowLeadingWhite | NumberStyles.AllowLeadingSign;
-                        if (i * 8 + leng == number.Length) style |= NumberStyles.AllowTrailingWhite;
-                        int.Parse(str_1_8, style);
+                        if (i * 8 + chunkLength == number.Length) style |= NumberStyles.AllowTrailingWhite;
+                        int.Parse(chunk, style);
                     }
                 }
                 else
@@ -57,7 +57,6 @@ namespace iTextSharp
             }
             MemoryStream memStream = new MemoryStream();
             BinaryFormatter binFormatter = new BinaryFormatter();
-            long len = memStream.GetBuffer().Length;
 
             binFormatter.Serialize(memStream, obj);
             memStream.Position = 0;
@@ -83,7 +82,7 @@ namespace iTextSharp
             MemoryStream memStream = new MemoryStream(bytes);
             memStream.Position = 0;
             BinaryFormatter binFormatter = new BinaryFormatter();
-            obj = (Object)binFormatter.Deserialize(memStream);
+            obj = binFormatter.Deserialize(memStream);
             memStream.Close();
             return obj;
         }

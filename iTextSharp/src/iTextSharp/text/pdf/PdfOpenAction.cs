@@ -62,7 +62,7 @@ namespace iTextSharp.text.pdf
             if (Destination != null)
             {
                 // An empty destination array throws here; no length check is made.
-                if (((PdfObject)Destination.ArrayList[0]).IsIndirect())
+                if (Destination.ArrayList[0].IsIndirect())
                     return (PrIndirectReference)Destination.ArrayList[0];
                 else
                     return null;
@@ -72,7 +72,7 @@ namespace iTextSharp.text.pdf
                 PdfObject o = Action.Get(PdfName.D);
                 if (o == null)
                     return null;
-                else if (o.IsArray() && ((PdfObject)((PdfArray)o).ArrayList[0]).IsIndirect())
+                else if (o.IsArray() && ((PdfArray)o).ArrayList[0].IsIndirect())
                     return (PrIndirectReference)((PdfArray)o).ArrayList[0];
                 else
                     return null;
@@ -89,7 +89,7 @@ namespace iTextSharp.text.pdf
         {
             if (Destination != null)
             {
-                if (((PdfObject)Destination.ArrayList[0]).IsIndirect())
+                if (Destination.ArrayList[0].IsIndirect())
                 {
                     // The old reference is removed first, so the array keeps its length.
                     Destination.ArrayList.RemoveAt(0);
@@ -101,7 +101,7 @@ namespace iTextSharp.text.pdf
                 PdfObject o = Action.Get(PdfName.D);
                 if (o != null && o.IsArray())
                 {
-                    if (((PdfObject)((PdfArray)o).ArrayList[0]).IsIndirect())
+                    if (((PdfArray)o).ArrayList[0].IsIndirect())
                     {
                         ((PdfArray)o).ArrayList.RemoveAt(0);
                         ((PdfArray)o).AddFirst(newRef);
