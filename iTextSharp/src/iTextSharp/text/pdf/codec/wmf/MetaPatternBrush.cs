@@ -58,15 +58,15 @@ namespace iTextSharp.text.pdf.codec.wmf {
             int red2 = (rgbColor2 & 0xFF0000) >> 16;
             // Each channel is averaged as a float and rounded with Math.Round's default to-even
             // rule, so 255 and 0 give 127.5, which becomes 128.
-            byte red = (byte)(System.Math.Round((float)((float)red1 / 2 + (float)red2 / 2)));
+            byte red = (byte)System.Math.Round((float)red1 / 2 + (float)red2 / 2);
 
             int green1 = (rgbColor1 & 0x00FF00) >> 8;
             int green2 = (rgbColor2 & 0x00FF00) >> 8;
-            byte green = (byte)System.Math.Round((float)((float)green1 / 2 + (float)green2 / 2));
+            byte green = (byte)System.Math.Round((float)green1 / 2 + (float)green2 / 2);
             
             int blue1 = rgbColor1 & 0x0000FF;
             int blue2 = rgbColor2 & 0x0000FF;
-            byte blue = (byte)System.Math.Round((float)((float)blue1 / 2 + (float)blue2 / 2));
+            byte blue = (byte)System.Math.Round((float)blue1 / 2 + (float)blue2 / 2);
             return new BaseColor(red, green, blue);
         }
     }
